@@ -4,7 +4,7 @@ using TaleWorlds.Core;
 namespace FastLoot_Revived
 {
     [HarmonyPatch(typeof(GameStateManager), "PushState")]
-    class GameStateManagerPushStatePostfix
+    class GameStateManagerPushStatePrefix
     {
         public static void Prefix(GameStateManager __instance)
         {

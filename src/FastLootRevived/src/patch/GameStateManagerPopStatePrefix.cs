@@ -6,7 +6,7 @@ using TaleWorlds.Core;
 namespace FastLoot_Revived
 {
     [HarmonyPatch(typeof(GameStateManager), "PopState")]
-    internal class GameStateManagerPopStatePostfix
+    internal class GameStateManagerPopStatePrefix
     {
         public static void Prefix(int popLevel)
         {
